@@ -1,0 +1,121 @@
+using System;
+using System.Diagnostics;
+using System.Globalization;
+using System.ServiceProcess;
+using SelvoVan.AlarmWatchServer;
+using SelvoVan.CommonClasses;
+
+namespace SelvoVan.AlarmWatchServerService
+{
+	public class AlarmWatchServerService : ServiceBase
+	{
+		private System.ComponentModel.IContainer components = null;
+
+		static string ConfigFileName = "AlarmStationServer.config";
+		static string defaultConfigurationObjectDirectory = Environment.CurrentDirectory;
+		static AlarmWatchServer.AlarmWatchServer alarmWatchServer = null;
+
+		public enum CommandLineArguments
+		{
+			AppConfig,
+			Command,
+			ConfigurationObjectDirectory,
+			Culture,
+		}
+
+		public AlarmWatchServerService()
+		{
+			InitializeComponent();
+		}
+
+
+		public void Start(string[] args)
+		{
+			OnStart(args);
+		}
+
+		public void StopServer()
+		{
+			OnStop();
+		}
+        
+		protected override void OnStart(string[] args)
+		{
+			try
+			{
+				// The parser gets the full list of argument names from this enum, so an argument
+				// that is missing here cannot be read from args.
+				CommandLineParser commandLineParser = new CommandLineParser(Enum.GetValues(typeof (CommandLineArguments)), args);
+
+				CultureInfo culture = LocalizationHelper.GetCulture(commandLineParser[CommandLineArguments.Culture]);
+
+				string serverConfigPath = GetConfigFilePath(commandLineParser);
+				
+				// Relative paths inside the server resolve against the executable's folder, not
+				// the working directory, which differs when running as a service.
+				alarmWatchServer = new AlarmWatchServer.AlarmWatchServer(serverConfigPath, AppDomain.CurrentDomain.BaseDirectory, culture);
+				alarmWatchServer.Start();
+			}
+			catch (Exception e)
+			{
+				// The error is only traced and the exception goes no further, so the service still
+				// reports that it started.
+				Trace.WriteLine(string.Format("***OnStart exception: {0}", e.Message));
+				StopServer();
+			}
+		}
+
+
+		static string GetConfigFilePath(CommandLineParser commandLineParser)
+		{
+			// An empty value means the argument was not given, and the relative default name then
+			// resolves against the working directory.
+			string configFilePath = commandLineParser[CommandLineArguments.AppConfig];
+			
+			if (configFilePath != string.Empty)
+				return configFilePath;
+			else
+				return ConfigFileName;
+		}
+
+		static string GetConfigurationObjectDirectory(CommandLineParser commandLineParser)
+		{
+			string result = commandLineParser[CommandLineArguments.ConfigurationObjectDirectory];
+			
+			if (result != string.Empty)
+				return result;
+			else
+				return defaultConfigurationObjectDirectory;
+		}
+		
+		
+		protected override void OnStop()
+		{
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && (components != null))
+			{
+				components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
+		#region Component Designer generated code
+
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{   
+			// 
+			// AlarmWatchServerService
+			// 
+			this.ServiceName = "AlarmWatchServerService";
+		}
+
+		#endregion
+	}
+}
