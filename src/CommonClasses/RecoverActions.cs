@@ -1,0 +1,10 @@
+namespace SelvoVan.CommonClasses
+{
+	/// <summary>
+	/// What Windows does with a service that fails.
+	/// </summary>
+	public enum RecoverActions
+	{
+		Restart,
+	}
+}
