@@ -21,11 +21,12 @@ namespace SelvoVan.CommonClasses
 			foreach (string arg in args)
 			{
 				int separator = arg.IndexOf('=');
+				string name = separator > 0 ? arg.Substring(0, separator) : string.Empty;
 
 				// A name that is not in the list is left alone, since another reader may know it.
-				if (separator > 0 && values.ContainsKey(arg.Substring(0, separator)))
+				if (values.ContainsKey(name))
 				{
-					values[arg.Substring(0, separator)] = arg.Substring(separator + 1);
+					values[name] = arg.Substring(separator + 1);
 				}
 			}
 		}
