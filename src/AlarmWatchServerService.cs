@@ -58,10 +58,10 @@ namespace SelvoVan.AlarmWatchServerService
 			}
 			catch (Exception e)
 			{
-				// The error is only traced and the exception goes no further, so the service still
-				// reports that it started.
+				// The error is traced and passed on, so the service reports that it failed to start.
 				Trace.WriteLine(string.Format("***OnStart exception: {0}", e.Message));
 				StopServer();
+				throw;
 			}
 		}
 

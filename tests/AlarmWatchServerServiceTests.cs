@@ -88,14 +88,14 @@ namespace SelvoVan.AlarmWatchServerService.Tests
 		}
 
 		[Fact]
-		public void MissingConfigIsTracedAndStartDoesNotThrow()
+		public void MissingConfigIsTracedAndFailsTheStart()
 		{
 			StringWriter trace = new StringWriter();
 			TextWriterTraceListener listener = new TextWriterTraceListener(trace);
 			Trace.Listeners.Add(listener);
 			try
 			{
-				new AlarmWatchServerService().Start(new[] { "AppConfig=" + Guid.NewGuid() + ".config" });
+				Assert.Throws<FileNotFoundException>(() => new AlarmWatchServerService().Start(new[] { "AppConfig=" + Guid.NewGuid() + ".config" }));
 			}
 			finally
 			{
