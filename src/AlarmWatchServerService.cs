@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Globalization;
+using System.IO;
 using System.ServiceProcess;
 using SelvoVan.AlarmWatchServer;
 using SelvoVan.CommonClasses;
@@ -68,14 +69,14 @@ namespace SelvoVan.AlarmWatchServerService
 
 		static string GetConfigFilePath(CommandLineParser commandLineParser)
 		{
-			// An empty value means the argument was not given, and the relative default name then
-			// resolves against the working directory.
+			// An empty value means the argument was not given, and the default name then resolves
+			// against the executable's folder, as the working directory differs when running as a service.
 			string configFilePath = commandLineParser[CommandLineArguments.AppConfig];
 			
 			if (configFilePath != string.Empty)
 				return configFilePath;
 			else
-				return ConfigFileName;
+				return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigFileName);
 		}
 
 		static string GetConfigurationObjectDirectory(CommandLineParser commandLineParser)

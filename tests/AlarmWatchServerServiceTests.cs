@@ -105,6 +105,21 @@ namespace SelvoVan.AlarmWatchServerService.Tests
 		}
 
 		[Fact]
+		public void DefaultConfigIsFoundBesideTheProgramFromAnotherWorkingDirectory()
+		{
+			string workingDirectory = Environment.CurrentDirectory;
+			Environment.CurrentDirectory = Path.GetTempPath();
+			try
+			{
+				new AlarmWatchServerService().Start(new string[0]);
+			}
+			finally
+			{
+				Environment.CurrentDirectory = workingDirectory;
+			}
+		}
+
+		[Fact]
 		public void ParserReadsGivenValuesAndIgnoresUnknownNames()
 		{
 			CommandLineParser parser = new CommandLineParser(Enum.GetValues(typeof(AlarmWatchServerService.CommandLineArguments)), new[] { "culture=fi-FI", "RunAsConsoleApp=true", "AppConfig=a=b.config" });
