@@ -36,7 +36,7 @@ namespace SelvoVan.AlarmWatchServerService
 
             // The result is true only when the value is "true", compared without case, and any
             // other value runs as a real service.
-            runAsConsoleApp = GetRunAsService(commandLineParser);
+            runAsConsoleApp = GetRunAsConsoleApp(commandLineParser);
             if (runAsConsoleApp)
             {
                 try
@@ -66,7 +66,7 @@ namespace SelvoVan.AlarmWatchServerService
             }
         }
 
-        private static bool GetRunAsService(CommandLineParser commandLineParser)
+        private static bool GetRunAsConsoleApp(CommandLineParser commandLineParser)
         {
             string runAsConsoleApp = commandLineParser[CommandLineArguments.RunAsConsoleApp];
 
