@@ -72,7 +72,7 @@ namespace SelvoVan.AlarmWatchServerService
 
             if (runAsConsoleApp != string.Empty)
             {
-                return runAsConsoleApp.Equals("true", StringComparison.OrdinalIgnoreCase) ? true : false;
+                return runAsConsoleApp.Equals("true", StringComparison.OrdinalIgnoreCase);
             }
             else return false;
         }
